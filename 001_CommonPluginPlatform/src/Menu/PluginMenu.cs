@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Serialization;
+using System.Xml.Linq;
+namespace Common.Plugin.Platform.Menu
+{
+    #region Plugin Menu Definition
+    /// <summary>
+    /// PluginMenu
+    /// Describes where to install the plugin and how to launch the plugin to start 
+    /// </summary>
+    public class PluginMenu
+    {
+        public PluginMenuItem ShellMenuItem { get; set; }
+        public PluginMenuItem AddInMenuItem { get; set; }
+        public PluginMenuItem ApplicationMenuItem { get; set; }
+
+        /// <summary>
+        /// Any failure, including a missing file or bad XML, is swallowed, so an empty list means
+        /// either nothing found or an error.
+        /// </summary>
+        internal static IEnumerable<PluginMenuItem> Parse(string filePath, PluginMenuType type)
+        {
+            IList<PluginMenuItem> menuItems = new List<PluginMenuItem>();
+            try
+            {
+                PluginMenuItem menuItem;
+                if (File.Exists(filePath))
+                {
+                    // The element name is built from the enum text, e.g. type Shell selects
+                    // "ShellMenuItem" elements at any depth.
+                    foreach (var element in XDocument.Load(filePath).Descendants(type + "MenuItem"))
+                    {
+                        // Every occurrence of the type name is replaced, so "ShellMenuItem"
+                        // becomes "PluginMenuItem", but the same text elsewhere in the element,
+                        // even in values, changes too.
+                        menuItem = PluginMenuItem.Parse(element.ToString().Replace("" + type + "", "Plugin"));
+                        if (menuItem != null) menuItems.Add(menuItem);
+                    }
+                }
+                else
+                {
+                    // Thrown only to reach the catch below, so callers never see it.
+                    throw new FileNotFoundException(filePath + " not found");
+                }
+
+            }
+            catch { }
+            return menuItems;
+        }
+    }
+    #endregion
+    public static class Extensions
+    {
+        /// <summary>
+        /// Returns the first item whose Verb matches, or null; a null list throws.
+        /// </summary>
+        public static PluginMenuItem SearchByVerb(this IList<PluginMenuItem> shellmenuitems, string verb)
+        {
+            PluginMenuItem index = null;
+            foreach (var menuItem in shellmenuitems)
+            {
+                if (menuItem.Verb == verb)
+                {
+                    index = menuItem;
+                    break;
+                }
+            }
+            return index;
+        }
+        /// <summary>
+        /// Returns the first match by ordinal, or null when none matches.
+        /// </summary>
+        public static PluginMenuItem SearchByOrdinal(this IList<PluginMenuItem> shellmenuitems, uint ordinal)
+        {
+            PluginMenuItem index = null;
+            foreach (var menuItem in shellmenuitems)
+            {
+                if (menuItem.Ordinal == ordinal)
+                {
+                    index = menuItem;
+                    break;
+                }
+            }
+            return index;
+        }
+    }
+}

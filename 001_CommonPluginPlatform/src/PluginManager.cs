@@ -22,7 +22,8 @@ namespace Common.Plugin.Platform
             Busy = 0,
             Found = 1,
             Loaded = 2,
-            Unchanged=3
+            Unchanged=3,
+            OneorMorePluginsFailedValidation=4
         }
         #region Private members
         /// <summary>
@@ -63,8 +64,8 @@ namespace Common.Plugin.Platform
         /// </summary>
         public IApplicationPlugin GetPlugin(string name)
         {
-            // Matches by Name, while EngagePlugins and UnLoadExtensions match loaded plugins by a
-            // PluginInfo's DisplayName.
+            // Matches by Name, while EngagePlugins and UnLoadExtensions match loaded plugins by
+            // DisplayName.
             return loadedExtensions.FirstOrDefault(p => p.Name == name);
         }
         /// <summary>
@@ -151,7 +152,7 @@ namespace Common.Plugin.Platform
                 {
                     // A plugin counts as loaded only when both display name and version match, so
                     // a new version is downloaded again.
-                    if (loadedExtensions.Any(p => p.Name == plugin.DisplayName && p.Version == plugin.Version)) continue;//Skip early if the plugin is loaded
+                    if (loadedExtensions.Any(p => p.DisplayName == plugin.DisplayName && p.Version == plugin.Version)) continue;//Skip early if the plugin is loaded
 
                     if (badPlugins.Any(p => p.DisplayName == plugin.DisplayName && p.Version == plugin.Version)) continue;//Skip early if it has been marked bad and so must be ignored
                     var downloadRes = false;
@@ -256,15 +257,14 @@ namespace Common.Plugin.Platform
             foreach(var plugin in plugins)
             {
                 // Unloaded plugins stay in activePlugins, and initialized is not reset.
-                shellPlugin=loadedExtensions.FirstOrDefault(p=>p.Name==plugin.DisplayName);
+                shellPlugin=loadedExtensions.FirstOrDefault(p=>p.DisplayName==plugin.DisplayName);
                 if (shellPlugin != null)
                 {
                     shellPlugin.ExtensionEvents.OnStarted -= extCallback;
                     shellPlugin.ExtensionEvents.OnCompleted -= extCallback;
                     shellPlugin.ExtensionEvents.OnError -= extCallback;
                     shellPlugin.UnRegisterEvents(appEvent);
-                    // Only the first plugin whose Name equals the DisplayName is removed per
-                    // entry.
+                    // Only the first plugin with that DisplayName is removed per entry.
                     loadedExtensions.Remove(shellPlugin);
                 }
             }

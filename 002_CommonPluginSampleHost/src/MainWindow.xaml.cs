@@ -46,7 +46,7 @@ namespace Common.Plugin.SampleHost {
             // The text box update is marshalled onto the UI thread because a plugin may call in
             // from another thread.
             this.Dispatcher.Invoke(new Action(() => this.textBox1.Text = this.textBox1.Text + "\r\n" + message));
-            this.OnShowNotifyMessage(this, new NotifyIconMessageArgs() {
+            this.OnShowNotifyMessage(this, new PluginNotifyIconMessageArgs() {
                         Message = "Response received from one of the loaded plugins"
                     });
         }
@@ -164,7 +164,7 @@ namespace Common.Plugin.SampleHost {
             }
         }
         
-        private void OnShowNotifyMessage(object sender, NotifyIconMessageArgs args) {
+        private void OnShowNotifyMessage(object sender, PluginNotifyIconMessageArgs args) {
             try {
                 this.Dispatcher.Invoke(new System.Action(() => {
                     // No balloon is shown when both the title and the message are null.

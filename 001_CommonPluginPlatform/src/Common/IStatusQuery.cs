@@ -9,7 +9,16 @@ namespace Common.Plugin.Platform.Common
         Waiting,
         Active,
         Suspended,
-        NotResponding
+        NotResponding,
+        Disabled,
+        Error,
+        Critical,
+        Other,
+        // Other names plugins use for the states above.
+        Running = Active,
+        Busy = Active,
+        Available = Idle,
+        Paused = Suspended
     }
 
     public interface IStatusQuery

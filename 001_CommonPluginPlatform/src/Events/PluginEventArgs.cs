@@ -10,6 +10,7 @@ namespace Common.Plugin.Platform.Events
         Information = 1,
         Warning,
         Error,
+        Critical,
     }
 
     public enum PluginNotifyMessageType
@@ -20,5 +21,7 @@ namespace Common.Plugin.Platform.Events
         Message=1,
         ChangeIcon=2,
         Both=3,
+        Notification=4,
+        ToolTip=8,
     }
 }

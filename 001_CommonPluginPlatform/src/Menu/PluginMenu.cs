@@ -32,10 +32,10 @@ namespace Common.Plugin.Platform.Menu
                     // "ShellMenuItem" elements at any depth.
                     foreach (var element in XDocument.Load(filePath).Descendants(type + "MenuItem"))
                     {
-                        // Every occurrence of the type name is replaced, so "ShellMenuItem"
-                        // becomes "PluginMenuItem", but the same text elsewhere in the element,
-                        // even in values, changes too.
-                        menuItem = PluginMenuItem.Parse(element.ToString().Replace("" + type + "", "Plugin"));
+                        // Only the element's own name changes, so "ShellMenuItem" becomes
+                        // "PluginMenuItem" and its values stay as written.
+                        element.Name = "PluginMenuItem";
+                        menuItem = PluginMenuItem.Parse(element.ToString());
                         if (menuItem != null) menuItems.Add(menuItem);
                     }
                 }

@@ -89,8 +89,8 @@ namespace Common.Plugin.Platform.Menu
                         // within one call but may shift when files are added.
                         item.Ordinal = ordinal++;
                         // A relative icon path is resolved against the folder of the config file
-                        // that declared it.
-                        item.MenuIcon = Path.IsPathRooted(item.MenuIcon) ? item.MenuIcon : Path.Combine(Path.GetDirectoryName(fileName), item.MenuIcon);
+                        // that declared it; an item with no icon keeps none.
+                        item.MenuIcon = string.IsNullOrEmpty(item.MenuIcon) || Path.IsPathRooted(item.MenuIcon) ? item.MenuIcon : Path.Combine(Path.GetDirectoryName(fileName), item.MenuIcon);
                         menuItems.Add(item);
                     }
                 }

@@ -27,7 +27,7 @@ namespace Common.Plugin.Tests
         public void EngagePlugins_DownloadsAPluginNeitherLoadedNorBad()
         {
             var asked = new List<PluginInfo>();
-            var status = NewManager(NewFolder()).EngagePlugins(plugins, p => { asked.Add(p); return true; });
+            var status = NewManager(Path.GetTempPath()).EngagePlugins(plugins, p => { asked.Add(p); return true; });
 
             Assert.Equal(PluginManager.PluginLoadStatus.Loaded, status);
             Assert.Equal(plugins, asked);
@@ -37,11 +37,11 @@ namespace Common.Plugin.Tests
         public void EngagePlugins_TriesAFailedDownloadOnceMore()
         {
             int calls = 0;
-            var status = NewManager(NewFolder()).EngagePlugins(plugins, p => ++calls == 2);
+            var status = NewManager(Path.GetTempPath()).EngagePlugins(plugins, p => ++calls == 2);
             Assert.Equal(PluginManager.PluginLoadStatus.Loaded, status);
 
             calls = 0;
-            status = NewManager(NewFolder()).EngagePlugins(plugins, p => { calls++; return false; });
+            status = NewManager(Path.GetTempPath()).EngagePlugins(plugins, p => { calls++; return false; });
             Assert.Equal(PluginManager.PluginLoadStatus.Found, status);
             Assert.Equal(2, calls);
         }
@@ -49,7 +49,7 @@ namespace Common.Plugin.Tests
         [Fact]
         public void EngagePlugins_CountsAThrowingDownloadAsFailure()
         {
-            var status = NewManager(NewFolder()).EngagePlugins(plugins, p => { throw new IOException(); });
+            var status = NewManager(Path.GetTempPath()).EngagePlugins(plugins, p => { throw new IOException(); });
 
             Assert.Equal(PluginManager.PluginLoadStatus.Found, status);
         }
@@ -57,7 +57,7 @@ namespace Common.Plugin.Tests
         [Fact]
         public void EngagePlugins_WithNothingToDownload_IsUnchanged()
         {
-            var status = NewManager(NewFolder()).EngagePlugins(new PluginInfo[0], p => { throw new InvalidOperationException(); });
+            var status = NewManager(Path.GetTempPath()).EngagePlugins(new PluginInfo[0], p => { throw new InvalidOperationException(); });
 
             Assert.Equal(PluginManager.PluginLoadStatus.Unchanged, status);
         }

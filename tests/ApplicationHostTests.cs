@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Common.Plugin.Platform;
 using Common.Plugin.Platform.Events;
 using Common.Plugin.SampleHost;
 using Xunit;
 
 namespace Common.Plugin.Tests
 {
+    [Collection("XDG_CONFIG_HOME")]
     public class ApplicationHostTests
     {
         [Fact]
@@ -38,6 +41,24 @@ namespace Common.Plugin.Tests
             host.PluginNotifyMessage(kickStart, new FileSystemInfoEventArg("a.txt"));
 
             Assert.Equal(new[] { "KickStartPlugin received: 'a.txt'", "TimeEventPlugin - time elapsed" }, messages);
+        }
+
+        [Fact]
+        public void RemovePlugins_DeletesThePluginFolderUnderApplicationData()
+        {
+            string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string kickStart = Path.Combine(root, "Common.Plugin.Platform", "Plugins", "KickStart");
+            Directory.CreateDirectory(kickStart);
+            File.WriteAllText(Path.Combine(kickStart, "readme.txt"), "");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
+            var plugins = new[] { new PluginInfo { Name = "KickStartPlugin", DisplayName = "KickStart", Version = "0.0.0.1" } };
+            var host = new ApplicationHost();
+
+            host.ReloadPlugins(plugins);
+            host.RemovePlugins(plugins);
+
+            Assert.True(host.PluginsInitialized);
+            Assert.False(Directory.Exists(kickStart));
         }
     }
 }

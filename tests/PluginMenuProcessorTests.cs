@@ -49,6 +49,10 @@ namespace Common.Plugin.Tests
         }
     }
 
+    /// <summary>
+    /// Shares a collection with the other tests that set XDG_CONFIG_HOME, so they never run at once.
+    /// </summary>
+    [Collection("XDG_CONFIG_HOME")]
     public class PluginMenuProcessorTests : IClassFixture<PluginMenuFolder>
     {
         private readonly PluginMenuFolder folder;

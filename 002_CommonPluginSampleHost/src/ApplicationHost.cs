@@ -57,10 +57,10 @@ namespace Common.Plugin.SampleHost {
         }
 
         internal void ReloadPlugins(IEnumerable<PluginInfo> plugins) {
-            // If the manager is already initialized, firstTime stays true, so a validation failure
-            // ends the process. Before initialization, firstTime takes the handshake's result, and
-            // false means only the bad plugins are removed.
-            bool firstTime = true;
+            // If the manager is already initialized, firstTime stays false, so a validation failure
+            // removes only the bad plugins. Before initialization, firstTime takes the handshake's
+            // result, and true means a validation failure ends the process.
+            bool firstTime = false;
             if (this.pluginManager.IsInitialized == false) {
                 firstTime = this.RegisterPluginHandshake(plugins);
             }
@@ -87,7 +87,8 @@ namespace Common.Plugin.SampleHost {
         /// </summary>
         internal void RemovePlugins(IEnumerable<PluginInfo> plugins) {
             if (this.pluginManager.IsInitialized) {
-                plugins.ToList().ForEach(p => { if (Directory.Exists(Path.Combine(@"%appdata%\Plugins", p.DisplayName))) Directory.Delete(Path.Combine(@"%appdata%\Plugins", p.DisplayName), true); });
+                string pluginsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Common.Plugin.Platform\Plugins");
+                plugins.ToList().ForEach(p => { if (Directory.Exists(Path.Combine(pluginsPath, p.DisplayName))) Directory.Delete(Path.Combine(pluginsPath, p.DisplayName), true); });
                 this.UnRegisterPluginHandshake(plugins);
             }
         }

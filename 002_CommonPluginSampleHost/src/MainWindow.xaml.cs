@@ -86,6 +86,7 @@ namespace Common.Plugin.SampleHost {
         
         private void button2_Click(object sender, RoutedEventArgs e) {
 			this.RegisterExtensions();
+            this.RemovePluginsFromMenu();
             this.AddPluginsToMenu();
         }
         

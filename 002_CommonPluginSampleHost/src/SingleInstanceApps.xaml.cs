@@ -18,6 +18,8 @@ namespace Common.Plugin.SampleHost {
             base.OnStartup(e);
             var main = new MainWindow();
             main.Show();
+            // The first instance lists the item it was started with, as later instances do.
+            if (e.Args.Length > 0) main.Add(string.Join(" ", e.Args));
         }
 
         public void Activate() {
@@ -40,12 +42,15 @@ namespace Common.Plugin.SampleHost {
                     key.SetValue("", "Send to Plugin");
                     key.SetValue("icon", (path + ",0"));
                     key.SetValue("EditFlags", new byte[] { 1, 0, 0, 0 }, RegistryValueKind.Binary);
+                    key.Close();
                 }
 
                 RegistryKey subKey = Registry.CurrentUser.CreateSubKey("Software\\Classes\\" + ext + "\\shell\\Plugin.Platform\\command");
                 if ((subKey != null)) {
-                    // Explorer replaces %1 with the path of the item the user picked.
-                    subKey.SetValue("", (path + " %1"));
+                    // Explorer replaces %1 with the path of the item the user picked. The program
+                    // path is quoted, as it may contain spaces.
+                    subKey.SetValue("", ("\"" + path + "\" %1"));
+                    subKey.Close();
                 }
             }
         }

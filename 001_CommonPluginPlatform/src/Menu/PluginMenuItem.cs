@@ -101,6 +101,7 @@ namespace Common.Plugin.Platform.Menu
                 {
                     Icon icon = Icon.ExtractAssociatedIcon(MenuIcon.TrimEnd());
                     menuIconImage = icon.ToBitmap();
+                    icon.Dispose();
                 }
                 else
                 {

@@ -12,10 +12,10 @@ namespace TimeEventPlugin
     /// <summary>
     /// A simple extension that handles the FileSystemEvent and pops up file paths
     /// </summary>
-    #region TwoPlugin
+    #region TimeEvent
 
     [Export(typeof(IApplicationPlugin))]
-    public class TwoPlugin : IApplicationPlugin, IStatusQuery
+    public class TimeEvent : IApplicationPlugin, IStatusQuery
     {
         ExtensionEvent eventPump = new ExtensionEvent();
 
@@ -25,7 +25,7 @@ namespace TimeEventPlugin
 
         Status status;
 
-        public TwoPlugin()
+        public TimeEvent()
         {
             textControl = new TabText(eventPump, this.Name);
            // The interval is in milliseconds, so 10000 raises Elapsed every ten seconds. AutoReset
@@ -39,7 +39,7 @@ namespace TimeEventPlugin
            timer.Start();
         }
 
-        #region ITrayPlugin Members
+        #region IApplicationPlugin Members
         IExtensionEvents IApplicationPlugin.ExtensionEvents
         {
             get

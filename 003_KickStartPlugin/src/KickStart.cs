@@ -7,7 +7,7 @@ using Common.Plugin.Platform.Events;
 namespace KickStartPlugin
 {
     [Export(typeof (IApplicationPlugin))]
-    public class OnePlugin : IApplicationPlugin, IStatusQuery 
+    public class KickStart : IApplicationPlugin, IStatusQuery 
     {
 	    #region IApplicationPlugin Members
         private TabText textControl;
@@ -20,7 +20,7 @@ namespace KickStartPlugin
         public UserControl UserSettingsControl { get{ return null;} }
 	    #endregion
 
-        public OnePlugin()
+        public KickStart()
         {
             this.textControl = new TabText(this.eventPump, this.Name);
         }

@@ -164,13 +164,13 @@ namespace Common.Plugin.SampleHost {
                 foreach (EventHandler item in this.OnFileSystemEvent.GetInvocationList()) {
                     try {
                         if (pluginidentity == null) {
-                            item.Invoke((object)this, args);
+                            item.Invoke(this, args);
                             continue;
                         }
                         else {
                             IApplicationPlugin plugin = this.pluginManager.GetPlugin(pluginidentity);
                             if (item.Target == plugin) {
-                                item.Invoke((object)this, args);
+                                item.Invoke(this, args);
                             }
                         }
                     }
@@ -187,13 +187,13 @@ namespace Common.Plugin.SampleHost {
                 foreach (EventHandler item in this.OnActivateEvent.GetInvocationList()) {
                     try {
                         if (pluginidentity == null) {
-                            item.Invoke((object)this, args);
+                            item.Invoke(this, args);
                             continue;
                         }
                         else {
                             IApplicationPlugin plugin = this.pluginManager.GetPlugin(pluginidentity);
                             if (item.Target == plugin) {
-                                item.Invoke((object)this, args);
+                                item.Invoke(this, args);
                             }
                         }
                     }

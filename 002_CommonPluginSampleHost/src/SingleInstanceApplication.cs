@@ -56,7 +56,6 @@ namespace Common.Plugin.SampleHost {
         }
 
         private void DeleteRegistry(params string[] extensions) {
-            string path = Assembly.GetExecutingAssembly().Location;
             foreach (string ext in extensions) {
                 Registry.CurrentUser.DeleteSubKeyTree("Software\\Classes\\" + ext + "\\shell\\Plugin.Platform");
             }

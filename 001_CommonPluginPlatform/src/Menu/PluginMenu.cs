@@ -58,32 +58,32 @@ namespace Common.Plugin.Platform.Menu
         /// </summary>
         public static PluginMenuItem SearchByVerb(this IList<PluginMenuItem> shellmenuitems, string verb)
         {
-            PluginMenuItem index = null;
+            PluginMenuItem match = null;
             foreach (var menuItem in shellmenuitems)
             {
                 if (menuItem.Verb == verb)
                 {
-                    index = menuItem;
+                    match = menuItem;
                     break;
                 }
             }
-            return index;
+            return match;
         }
         /// <summary>
         /// Returns the first match by ordinal, or null when none matches.
         /// </summary>
         public static PluginMenuItem SearchByOrdinal(this IList<PluginMenuItem> shellmenuitems, uint ordinal)
         {
-            PluginMenuItem index = null;
+            PluginMenuItem match = null;
             foreach (var menuItem in shellmenuitems)
             {
                 if (menuItem.Ordinal == ordinal)
                 {
-                    index = menuItem;
+                    match = menuItem;
                     break;
                 }
             }
-            return index;
+            return match;
         }
     }
 }
